@@ -1,0 +1,5 @@
+/// <summary>
+/// The scene sound's component.
+/// </summary>
+public class GhPlaySound : GhAudio {
+}
