@@ -57,7 +57,7 @@ public class GameTests {
 		Assert.Equal("Well done!", find("LabelEndGame").GetComponent<UILabel>().text);
 		Assert.False(find("CheckboxMusic").GetComponent<UIToggle>().value);
 		Assert.Equal(1, PlayerPrefs.GetInt("pack_last_level_0"));
-		Assert.Equal("AnimalsLevel1", Main.link.last_level.Replace("-", "Level"));
+		Assert.Equal("Animals-1", Main.link.last_level);
 		Assert.Equal(new[] { -200f, 0, 200 }, find("PanelItems").GetComponentsInChildren<GameItem>().Select(i => i.transform.localPosition.x).OrderBy(x => x));
 		Assert.Equal(1, find("1_SpriteItem").GetComponent<UISprite>().alpha);
 		Assert.Equal(50, find("2_SpritePlace").GetComponent<BoxCollider>().size.x);
