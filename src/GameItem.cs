@@ -99,8 +99,12 @@ public class GameItem : MonoBehaviour {
 		if (col.gameObject == itemPlace || 
 			(itemPlace2 != null && col.gameObject == itemPlace2) ||
 			(itemPlace3 != null && col.gameObject == itemPlace3)) {
-			// Whichever matching outline is left, the first slot is cleared and the second moves
-			// up.
+			// Leaving the second outline clears only the second slot; leaving the first clears it
+			// and the second moves up.
+			if (col.gameObject == collided_object2) {
+				collided_object2 = null;
+				return;
+			}
 			collided_object = null;
 			if (collided_object2 != null) {
 				collided_object = collided_object2;

@@ -63,6 +63,7 @@ public class TopLevelButtonClick : MonoBehaviour
 		
 		TweenPositionQuataRex.Begin(GameObject.Find("PanelTop"), 0.2f, GameObject.Find ("PanelTop").transform.localPosition, isOpened? openedPos : defaultPos); 
 		TweenAlphaQuataRex.Begin(GameObject.Find("PanelLevelNumbers"), 0.2f, isOpened? 0f : 1f, isOpened? 1f : 0f);
+		GameObject.Find("PanelLevelNumbers").GetComponent<UIPanel>().enabled = true;
 		// Numbers stay enabled during the 0.2 second fade, then follow the open state.
 		StartCoroutine(enablePanelNumbers()); 
 	}

@@ -99,7 +99,17 @@ public class GameTests {
 
 	[Fact]
 	public void TwinsFitEachOthersOutline() {
-		place(2, 3);
+		// Piece 2 touches its twin's outline, then its own beside it too, then leaves its own.
+		GameObject piece = find("2_SpriteItem");
+		find("2_SpritePlace").transform.localPosition = new Vector3(140, 100, 0);
+		piece.SendMessage("OnPress", true);
+		foreach (float x in new[] { 200f, 170, 230 }) {
+			piece.transform.localPosition = new Vector3(x, 100, 0);
+			EngineHost.Run(0.2f);
+		}
+		piece.SendMessage("OnPress", false);
+		EngineHost.Run(1);
+		Assert.Equal(new Vector3(200, 100, 0), piece.transform.localPosition);
 		place(3, 2);
 		EngineHost.Run(1);
 		Assert.Equal("PanelPlaces", find("2_SpriteItem").transform.parent.name);
@@ -232,7 +242,9 @@ public class GameTests {
 		GameObject arrow = find("SpriteArrowLevels");
 		Assert.False(UICamera.Click(find("Level3")));
 		Assert.True(UICamera.Click(arrow));
-		EngineHost.Run(0.3f);
+		EngineHost.Run(0.1f);
+		Assert.True(find("PanelLevelNumbers").GetComponent<UIPanel>().enabled);
+		EngineHost.Run(0.2f);
 		Assert.Equal(200, find("PanelTop").transform.localPosition.y);
 		Assert.Equal(1, find("PanelLevelNumbers").GetComponent<UIPanel>().alpha);
 		Assert.True(UICamera.Click(find("Level3")));
