@@ -406,7 +406,7 @@ public class PackScript : MonoBehaviour {
 			newBalloon.transform.localPosition = new Vector3(posX, posY, GameObject.Find ("SpriteBalloon").transform.localPosition.z - i);
 			
 			// Later balloons fly longer; balloon 2 takes 4.5 + 0.5..1.5 = 5-6 s.
-			float anim_time = 3.5f + (float)(i*0.5f) + Random.Range (0.5f, 1.5f);
+			float anim_time = 3.5f + i*0.5f + Random.Range (0.5f, 1.5f);
 			
 			newBalloon.GetComponent<UISprite>().depth = 0 - i;
 			
