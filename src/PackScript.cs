@@ -18,7 +18,7 @@ public class PackScript : MonoBehaviour {
 	public bool balloon_ended;
 	public bool balloon_spawned;
 	private float timePass = 0;
-	private int balooons_count;
+	private int balloons_count;
 	
 	private int crnt_rand_label;
 	private bool endsound_played;
@@ -367,16 +367,16 @@ public class PackScript : MonoBehaviour {
 		// Faster solves get more balloons: under 5 s gives 10, under 10 s gives 7, under 20 s
 		// gives 5, otherwise 3.
 		if (timePass < 5) {
-			balooons_count = 10;
+			balloons_count = 10;
 		} else if (timePass < 10) {
-			balooons_count = 7;
+			balloons_count = 7;
 		} else if (timePass < 20){
-			balooons_count = 5;
+			balloons_count = 5;
 		} else {
-			balooons_count = 3;
+			balloons_count = 3;
 		}
 
-		Main.MyConfig.incrBalloonsCreated(balooons_count);
+		Main.MyConfig.incrBalloonsCreated(balloons_count);
 
 		Main.link.disableCollides("PanelTopLeftButtons",true);
 		Main.link.disableCollides("PanelPlaces",true);
@@ -386,7 +386,7 @@ public class PackScript : MonoBehaviour {
 		
 		string[] colors = new string[]{"balloon_green", "balloon_pink", "balloon_purple", "balloon_red", "balloon_yellow"};
 		
-		for(int i=0;i<balooons_count;++i){
+		for(int i=0;i<balloons_count;++i){
 			GameObject newBalloon = Instantiate(GameObject.Find ("SpriteBalloon"), new Vector3(1,1,1), Quaternion.identity) as GameObject;
 			newBalloon.name = "balloon-" + i;
 			newBalloon.GetComponent<UISprite>().spriteName = colors[Random.Range(0,colors.Length)];
@@ -414,7 +414,7 @@ public class PackScript : MonoBehaviour {
 			
 			Destroy (newBalloon, anim_time + 0.5f);
 			
-			if(i == balooons_count-1){
+			if(i == balloons_count-1){
 				// Only the last balloon triggers the end, as it has the longest base time, but
 				// random extra time can let an earlier one outlive it.
 				Invoke("balloon_end", anim_time);
