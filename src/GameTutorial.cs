@@ -17,7 +17,7 @@ public class GameTutorial : MonoBehaviour {
 	private Vector3 default_pos;
 	private Vector3 new_pos;
 	
-	private int i;
+	private int pass_count;
 
 	public bool tutorial_enabled = true;
 	public bool tutorial_runned;
@@ -51,7 +51,7 @@ public class GameTutorial : MonoBehaviour {
 		tutorial_enabled = true;
 		NGUITools.SetActive(gameObject, true);
 
-		i = 0;
+		pass_count = 0;
 		handclick.GetComponent<UISprite>().alpha = 0;
 
 		gameObject.transform.localPosition = default_pos;
@@ -112,10 +112,10 @@ public class GameTutorial : MonoBehaviour {
 		tutorial_runned = true;
 		yield return new WaitForSeconds(1.0f);
 		// Voice plays only on the 1st, 6th and 11th pass.
-		if(i == 0 || i == 5 || i == 10){
+		if(pass_count == 0 || pass_count == 5 || pass_count == 10){
 			GetComponent<GhAudio>().playSound();
 		}
-		i++;
+		pass_count++;
 		yield return new WaitForSeconds(1f);
 
 		StartCoroutine(makeClick());
